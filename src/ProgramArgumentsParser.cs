@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using NDesk.Options;
+using Mono.Options;
 
 namespace DORRINIA.NOC.QueueStatusEvaluator {
 	internal sealed class ProgramArgumentsParser {
