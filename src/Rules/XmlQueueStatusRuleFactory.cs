@@ -83,9 +83,14 @@ namespace DORRINIA.NOC.QueueStatusEvaluator.Rules {
 					var rule = CreateDefaultRule( ruleE );
 					yield return rule;
 
+				} else if( ruleE.Name.Equals( XName.Get( "any", XmlNs ) ) ) {
+					// Like default, a top-level any has no name filter and applies to every queue.
+					var rule = CreateAnyRule( ruleE );
+					yield return rule;
+
 				} else {
-					// Rule elements the schema allows but this method lacks, such as any, fail
-					// here with NotImplementedException.
+					// The schema allows no other top-level element, so this is only reached when
+					// the schema and this method disagree.
 					var message = DotNetExtensions.FormatInvariant( "Rule not supported: {0}", ruleE.Name.LocalName );
 					throw new NotImplementedException( message );
 				}
