@@ -22,11 +22,12 @@ namespace DORRINIA.NOC.QueueStatusEvaluator.Queues {
 		}
 
 		private static IEnumerable<QueueStatus> ParseDocument( XDocument document ) {
-			// The sequence is lazy, so errors in ParseQueue, such as a missing name attribute,
-			// surface when it is enumerated, outside the try block in TryParse.
+			// ToArray reads every queue here, so errors in ParseQueue, such as a missing name
+			// attribute, surface inside the try block in TryParse.
 			var queueStatuses = document
 				.XPathSelectElements( "queues/queue" )
-				.Select( ParseQueue );
+				.Select( ParseQueue )
+				.ToArray();
 			return queueStatuses;
 		}
 
