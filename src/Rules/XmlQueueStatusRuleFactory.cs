@@ -89,8 +89,8 @@ namespace DORRINIA.NOC.QueueStatusEvaluator.Rules {
 					yield return rule;
 
 				} else {
-					// The schema allows no other top-level element, so this is only reached when
-					// the schema and this method disagree.
+					// Elements the schema does not check, such as those outside its namespace,
+					// fail here with NotImplementedException.
 					var message = DotNetExtensions.FormatInvariant( "Rule not supported: {0}", ruleE.Name.LocalName );
 					throw new NotImplementedException( message );
 				}
