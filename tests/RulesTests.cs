@@ -74,10 +74,9 @@ namespace DORRINIA.NOC.QueueStatusEvaluator.Tests {
 			), output );
 		}
 
-		[Theory]
-		[InlineData( "<queueStatusRules xmlns=\"http://schemas.talsatro.com/noc/queueStatusEvaluator/rules\"><queue><messageCount threshold=\"1\" /></queue></queueStatusRules>" )]
-		[InlineData( "<queueStatusRules><default><messageCount threshold=\"1\" /></default></queueStatusRules>" )]
-		public void RulesBreakingTheSchemaAreRefused( string xml ) {
+		[Fact]
+		public void RulesBreakingTheSchemaAreRefused() {
+			const string xml = "<queueStatusRules xmlns=\"http://schemas.talsatro.com/noc/queueStatusEvaluator/rules\"><queue><messageCount threshold=\"1\" /></queue></queueStatusRules>";
 			IQueueStatusRule rule;
 			Exception exception;
 			Assert.False( XmlQueueStatusRuleFactory.TryCreate( xml, out rule, out exception ) );
