@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 using DORRINIA.NOC.QueueStatusEvaluator.Queues;
@@ -45,7 +46,7 @@ namespace DORRINIA.NOC.QueueStatusEvaluator {
 				return -2;
 			}
 
-			System.Collections.Generic.IEnumerable<QueueStatus> queueStatuses;
+			IEnumerable<QueueStatus> queueStatuses;
 			if( !TryReadQueueStatuses( args.Input, out queueStatuses ) ) {
 				return -3;
 			}
@@ -62,7 +63,7 @@ namespace DORRINIA.NOC.QueueStatusEvaluator {
 
 		private static bool TryReadQueueStatuses(
 			string file,
-			out System.Collections.Generic.IEnumerable<QueueStatus> queueStatuses
+			out IEnumerable<QueueStatus> queueStatuses
 		) {
 			// Any read or parse exception is reported as a message and turned into a false return,
 			// so Main never sees an exception from here.
