@@ -48,7 +48,7 @@ namespace DORRINIA.NOC.QueueStatusEvaluator {
 
 			List<string> unhandledArguments;
 			try {
-				// NDesk.Options throws OptionException for malformed options, such as a value
+				// Mono.Options throws OptionException for malformed options, such as a value
 				// missing after "input=".
 				unhandledArguments = optionSet.Parse( args );
 			} catch( OptionException e ) {
