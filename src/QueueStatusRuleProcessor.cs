@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 
 using DORRINIA.NOC.QueueStatusEvaluator.Queues;

@@ -5,10 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
-using System.Xml.Schema;
-
-using DORRINIA.NOC.QueueStatusEvaluator.Queues;
-using DORRINIA.NOC.QueueStatusEvaluator.Rules;
 
 namespace DORRINIA.NOC.QueueStatusEvaluator.Rules {
 	internal static class XmlQueueStatusRuleFactory {
